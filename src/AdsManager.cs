@@ -122,8 +122,7 @@ public class AdsManager : MonoBehaviour
 
 	private void SignInCallback(bool success)
 	{
-		// This is the only place the flag is set, so it stays false until a callback reports
-		// success. A failed attempt sets it back to false.
+		// A failed attempt sets the flag back to false.
 		isSignedInToPlayGames = success;
 	}
 
@@ -132,6 +131,11 @@ public class AdsManager : MonoBehaviour
 		if (PlayGamesPlatform.Instance.localUser.authenticated == false)
 		{
 			PlayGamesPlatform.Instance.Authenticate(SignInCallback, true);
+		}
+		else
+		{
+			// Signed in before this scene was loaded, so no callback comes.
+			isSignedInToPlayGames = true;
 		}
 	}
 
