@@ -26,7 +26,8 @@ public static class Scene
 		animator.characters = Enumerable.Range(0, 3).Select(i => Make("Model " + i, player.transform)).ToArray();
 		Make("Coin point", player.transform).tag = "coinPoint";
 
-		ground = Make("Ground", null, -1f);
+		ground = Make("Ground");
+		ground.transform.position = new Vector3(0f, -1f, 0f);
 		ground.AddComponent<BelowGround>();
 		GameObject camera = Make("Camera");
 		camera.transform.position = new Vector3(0f, 5f, -10f);
@@ -91,11 +92,10 @@ public static class Scene
 		selection.SetActive(false);
 	}
 
-	static GameObject Make(string name, Transform parent = null, float y = 0f)
+	static GameObject Make(string name, Transform parent = null)
 	{
 		GameObject g = new GameObject(name);
 		g.transform.SetParent(parent);
-		g.transform.localPosition = new Vector3(0f, y, 0f);
 		return g;
 	}
 
