@@ -5,6 +5,7 @@ using GooglePlayGames.BasicApi;
 using UnityEngine.SocialPlatforms;
 
 using System;
+using System.Collections;
 
 
 /// <summary>
@@ -172,11 +173,11 @@ public class AdsManager : MonoBehaviour
     public void ShareScreenshot()
     {
 
-        ShareScreenshotWithText(socialMessage + "\n https://play.google.com/store/apps/details?id=" + Application.identifier);
+        StartCoroutine(ShareScreenshotWithText(socialMessage + "\n https://play.google.com/store/apps/details?id=" + Application.identifier));
 
     }
 
-    private void ShareScreenshotWithText(string text)
+    private IEnumerator ShareScreenshotWithText(string text)
     {
         // The per-second timestamp keeps captures from overwriting each other. Two shares within
         // the same second reuse one name.
@@ -186,7 +187,10 @@ public class AdsManager : MonoBehaviour
         // On Android, a bare file name is written under persistentDataPath, so imagePath names the
         // same file.
         ScreenCapture.CaptureScreenshot(filename);
-        Share(text, imagePath, gameTitle);
+        // The capture is written at the end of the frame, so the share waits for the file.
+        while (!System.IO.File.Exists(imagePath))
+            yield return null;
+        Share(text, imagePath, "", gameTitle);
 
 
     }

@@ -144,7 +144,7 @@ public class ContinueHandler : MonoBehaviour {
         AudioManager.getInstance.PlayEffect(SOUNDEFFECT.UITAP);
         continueBtn.GetComponent<Animator>().Play("btn_tap");
         //If the deduction of coins is successful
-        if (GameManager.getInstance.DeductCoins(price))
+        if (!isContinue && GameManager.getInstance.DeductCoins(price))
         {
             // Set at once so the countdown stops ticking and cannot reach game over during the
             // delay below.

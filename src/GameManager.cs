@@ -344,8 +344,8 @@ public class GameManager : MonoBehaviour {
         isMagnetActivated = true;
         // Duration is the saved level plus 6 seconds: level 1 gives 7 s, level 3 gives 9 s.
         float activeTime = (float)PlayerPrefs.GetInt("magnet", 1) - 1f + 7f;
-        // Picking up the same power again adds another Invoke; the earlier one still ends the
-        // power at its first time.
+        // Picking up the same power again starts its time over.
+        CancelInvoke("DeactivateMagnet");
         Invoke("DeactivateMagnet", activeTime);
         magnetIndicator.SetActive(true);
     }
@@ -355,6 +355,7 @@ public class GameManager : MonoBehaviour {
         isDoubleCoinsActivated = true;
         // Level plus 4 seconds: level 1 gives 5 s.
         float activeTime = (float)PlayerPrefs.GetInt("doublecoins", 1) - 1f + 5f;
+        CancelInvoke("DeactivateDoubleCoins");
         Invoke("DeactivateDoubleCoins", activeTime);
 
         coinsIndicator.SetActive(true);
@@ -364,6 +365,7 @@ public class GameManager : MonoBehaviour {
     {
         isDoubleScoreActivated = true;
         float activeTime = (float)PlayerPrefs.GetInt("doublescore", 1) - 1f + 5f;
+        CancelInvoke("DeactivateDoubleScore");
         Invoke("DeactivateDoubleScore", activeTime);
 
         scoreIndicator.SetActive(true);

@@ -131,6 +131,7 @@ namespace UnityEngine
 		internal bool awoken, live, started;
 
 		public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Engine.time + time));
+		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName);
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -168,6 +169,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<(MonoBehaviour target, string method, double at)> invokes = new List<(MonoBehaviour, string, double)>();
 		internal static readonly List<Coroutine> routines = new List<Coroutine>();
+		internal static readonly List<Action> endOfFrame = new List<Action>();
 		internal static int frame;
 		internal static double time => frame / 60.0;
 		static bool building;
@@ -196,6 +198,8 @@ namespace UnityEngine
 				}
 				routines.RemoveAll(c => c.stopped);
 				foreach (MonoBehaviour b in live.Where(b => b.live)) Call(b, "LateUpdate");
+				endOfFrame.ForEach(a => a());
+				endOfFrame.Clear();
 			}
 		}
 
@@ -344,13 +348,13 @@ namespace UnityEngine
 
 	public static class ScreenCapture
 	{
-		// The renderer is not rebuilt: the capture is a blank one-pixel PNG.
-		public static void CaptureScreenshot(string filename)
+		// The renderer is not rebuilt: the capture is a blank one-pixel PNG, written at the end of the frame as in Unity.
+		public static void CaptureScreenshot(string filename) => Engine.endOfFrame.Add(() =>
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllBytes(Path.Combine(Application.persistentDataPath, filename),
 				Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGP4DwABAQEAsTj2FAAAAABJRU5ErkJggg=="));
-		}
+		});
 	}
 
 	public delegate void AndroidJavaRunnable();

@@ -146,6 +146,7 @@ public class GameTests
 		Shown("video", false);
 		Assert.Equal("200", Continue.continuePrice.text);
 		int score = gm.score;
+		Scene.buttons["continue"].onClick.Invoke();
 		Tap("continue");
 		Assert.Equal(500, PlayerPrefs.GetInt("totalcoins", 0));
 		Assert.False(gm.continueUI.activeSelf);
@@ -286,6 +287,9 @@ public class GameTests
 	public void ShareWritesAScreenshotAndStartsAChooser()
 	{
 		Scene.buttons["share"].onClick.Invoke();
+		// The screenshot is written only at the end of the frame.
+		Assert.DoesNotContain("startActivity", log.ToString());
+		Engine.Run(0.1f);
 		string text = log.ToString();
 		string png = Regex.Match(text, @"parse\(file://(.+\.png)\)").Groups[1].Value;
 		Assert.StartsWith(Application.persistentDataPath, png);
