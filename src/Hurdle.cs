@@ -53,9 +53,7 @@ public class Hurdle : MonoBehaviour {
                     GameObject player = GameObject.FindGameObjectWithTag("Player");
                     player.GetComponent<PlayerAnimator>().PlayAnimation(ANIMATIONS.DIE);
 
-                    PlayerController playerContoller = player.GetComponent<PlayerController>();
-                    
-                    playerContoller.PullBack();
+                    player.GetComponent<PlayerController>().PullBack();
                  
                 }
             }
