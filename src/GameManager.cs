@@ -343,7 +343,7 @@ public class GameManager : MonoBehaviour {
     {
         isMagnetActivated = true;
         // Duration is the saved level plus 6 seconds: level 1 gives 7 s, level 3 gives 9 s.
-        float activeTime = (float)PlayerPrefs.GetInt("magnet", 1) - 1f + 7f;
+        float activeTime = PlayerPrefs.GetInt("magnet", 1) - 1f + 7f;
         // Picking up the same power again starts its time over.
         CancelInvoke("DeactivateMagnet");
         Invoke("DeactivateMagnet", activeTime);
@@ -354,7 +354,7 @@ public class GameManager : MonoBehaviour {
     {
         isDoubleCoinsActivated = true;
         // Level plus 4 seconds: level 1 gives 5 s.
-        float activeTime = (float)PlayerPrefs.GetInt("doublecoins", 1) - 1f + 5f;
+        float activeTime = PlayerPrefs.GetInt("doublecoins", 1) - 1f + 5f;
         CancelInvoke("DeactivateDoubleCoins");
         Invoke("DeactivateDoubleCoins", activeTime);
 
@@ -364,7 +364,7 @@ public class GameManager : MonoBehaviour {
     public void ActivateDoubleScorePower()
     {
         isDoubleScoreActivated = true;
-        float activeTime = (float)PlayerPrefs.GetInt("doublescore", 1) - 1f + 5f;
+        float activeTime = PlayerPrefs.GetInt("doublescore", 1) - 1f + 5f;
         CancelInvoke("DeactivateDoubleScore");
         Invoke("DeactivateDoubleScore", activeTime);
 
