@@ -251,8 +251,8 @@ public class GameManager : MonoBehaviour {
     {
         // Must match the price shown by ContinueHandler.
         int price = continueCounter * 2 * 100;
-        int coins = PlayerPrefs.GetInt("totalcoins", 0);
-        if (price <= coins)
+        int totalCoins = PlayerPrefs.GetInt("totalcoins", 0);
+        if (price <= totalCoins)
         {
             continueUI.SetActive(true);
         }
@@ -377,11 +377,11 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public bool DeductCoins(int amount)
     {
-        int coins = PlayerPrefs.GetInt("totalcoins", 0);
-        if (coins >= amount)
+        int totalCoins = PlayerPrefs.GetInt("totalcoins", 0);
+        if (totalCoins >= amount)
         {
-            coins -= amount;
-            PlayerPrefs.SetInt("totalcoins", coins);
+            totalCoins -= amount;
+            PlayerPrefs.SetInt("totalcoins", totalCoins);
         }
         else
         {
